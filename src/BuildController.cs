@@ -391,9 +391,9 @@ public class BuildController : MonoBehaviour
 
                 // Bearings of every block in the multi-block are disconnected before the
                 // multi-block leaves its root and is destroyed.
-                foreach (var block in multiBlock.Blocks)
+                foreach (var part in multiBlock.Blocks)
                 {
-                    var bearings = block.GetListOfBearings();
+                    var bearings = part.GetListOfBearings();
                     for (var i = 0; i < bearings.Count; i++)
                     {
                         var bearing = bearings[i];

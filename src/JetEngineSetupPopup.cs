@@ -24,9 +24,7 @@ public class JetEngineSetupPopup : MonoBehaviour
 
     public void Close()
     {
-        // Uses the same event name as EngineSetupPopup.Close, so analytics can't tell the two
-        // apart.
-        Analytics.LogEvent("engine setup close");
+        Analytics.LogEvent("jet engine setup close");
         this.DarkBack.SetActive(false);
         this.gameObject.SetActive(false);
     }

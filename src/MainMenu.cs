@@ -53,27 +53,35 @@ public class MainMenu : MonoBehaviour
 
     public void OnShareClicked()
     {
-		
+		new NativeShare().SetText(StoreUrl).Share();
     }
 
     public void OnRateClicked()
     {
-		
+		Application.OpenURL(StoreUrl);
     }
 
 	public void OnVkClicked()
 	{
-		
+		Application.OpenURL(Consts.VkGroupUrl);
 	}
 
 	public void OnYoutubeClicked()
 	{
-		
+		Application.OpenURL(Consts.YoutubeChannelUrl);
 	}
 
 	public void OnTwitterClicked()
 	{
-		
+		Application.OpenURL(Consts.TwitterUrl);
+	}
+
+	/// <summary>
+	/// The store page, as SocialButtons.OnRateClicked opens it.
+	/// </summary>
+	private static string StoreUrl
+	{
+		get { return "market://details?id=" + Application.identifier; }
 	}
 
     public void OnTestButtonClicked()

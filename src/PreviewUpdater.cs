@@ -103,12 +103,14 @@ public class BearingPreviewUpdater
 /// Snaps a new block to the half-unit grid of the aimed structure, of the terrain, or of a
 /// multiblock.
 /// </summary>
-public class BlockPreviewUpdater
+public class MultiBlockPreviewUpdater
 {
     public Transform TargetObject;
     public Transform PointOfViewTransform;
     public GameObject Preview;
     public LayerMask PreviewLayerMask;
+    public Vector3 ContactPoint;
+    public Vector3 ContactNormal;
 
     public void FixedUpdate()
     {
@@ -116,6 +118,8 @@ public class BlockPreviewUpdater
         RaycastHit hitInfo;
         if (Physics.Raycast(PointOfViewTransform.position, fwd, out hitInfo, 8f, PreviewLayerMask))
         {
+            ContactPoint = hitInfo.point;
+            ContactNormal = hitInfo.normal;
             var block = hitInfo.collider.transform.GetComponent<Block>();
             if (block == null)
             {

@@ -109,29 +109,27 @@ public class SaveManager
             if (block.MultiBlock != null && multiblocks.Contains(block.MultiBlock) == false)
                 multiblocks.Add(block.MultiBlock);
 
-            // Only the first bearing found per block in this order is saved; one block never saves
-            // two.
             if(block.BackBearing)
             {
                 AddBearing(block.BackBearing, Side.Back, block, rootsave);
             }
-            else if(block.ForwardBearing)
+            if(block.ForwardBearing)
             {
                 AddBearing(block.ForwardBearing, Side.Forward, block, rootsave);
             }
-            else if (block.LeftBearing)
+            if (block.LeftBearing)
             {
                 AddBearing(block.LeftBearing, Side.Left, block, rootsave);
             }
-            else if (block.RightBearing)
+            if (block.RightBearing)
             {
                 AddBearing(block.RightBearing, Side.Right, block, rootsave);
             }
-            else if (block.UpBearing)
+            if (block.UpBearing)
             {
                 AddBearing(block.UpBearing, Side.Up, block, rootsave);
             }
-            else if (block.DownBearing)
+            if (block.DownBearing)
             {
                 AddBearing(block.DownBearing, Side.Bottom, block, rootsave);
             }
@@ -404,9 +402,190 @@ public class SaveManager
         MapsManager.LoadMap(map, mono);        
     }
 
+    /// <summary>
+    /// Rebuilds the world of LevelSaveDeserialized in the game scene, as SaveGame wrote it: the
+    /// pieces and bearings of each root, then the joints between the roots, then the wiring.
+    /// </summary>
+    public void BuildLevel(System.Func<ToolType, GameObject> getPrefab, GameObject bearingPrefab, ItemsConnector itemsConnector)
+    {
+        var level = LevelSaveDeserialized;
+        Player.position = level.PlayerPosition;
+        Player.rotation = level.PlayerRotation;
+        level.QuickAccess.CopyTo(QuickAccess.Items);
+
+        var roots = new Dictionary<string, Root>();
+        var multiblocks = new Dictionary<string, MultiBlock>();
+        var connections = new Dictionary<ConnectionSave, Connection>();
+        GroundRoot.GUID = new System.Guid(level.GroundRoot.GUID);
+        BuildRoot(GroundRoot, level.GroundRoot, getPrefab, bearingPrefab, roots, multiblocks, connections);
+        foreach (var rootSave in level.DynamicRoots)
+        {
+            var root = new GameObject("object").AddComponent<Root>();
+            root.GUID = new System.Guid(rootSave.GUID);
+            root.gameObject.AddComponent<Rigidbody>().mass = rootSave.Mass;
+            root.transform.localPosition = rootSave.Position;
+            root.transform.localRotation = rootSave.Rotation;
+            BuildRoot(root, rootSave, getPrefab, bearingPrefab, roots, multiblocks, connections);
+        }
+
+        foreach (var rootSave in level.DynamicRoots)
+        {
+            if (rootSave.Joint != null)
+            {
+                BuildJoint(roots[rootSave.GUID], rootSave, roots, multiblocks);
+            }
+        }
+        var rootSaves = new[] { level.GroundRoot }.Concat(level.DynamicRoots).ToList();
+        foreach (var rootSave in rootSaves)
+        {
+            foreach (var bearingSave in rootSave.Bearings)
+            {
+                var guid = GetBearingJointBySide(bearingSave);
+                if (guid != null)
+                {
+                    roots[rootSave.GUID].GetMatrix()[bearingSave.BlockPoint].SetJointBySide(bearingSave.Side, roots[guid].GetComponent<ConfigurableJoint>());
+                }
+            }
+        }
+
+        var connectionsByGuid = connections.Values.ToDictionary(c => c.GUID.ToString());
+        foreach (var pair in connections)
+        {
+            foreach (var guid in pair.Key.OutgoingConnections)
+            {
+                itemsConnector.Connect(pair.Value, connectionsByGuid[guid]);
+            }
+        }
+        foreach (var ms in rootSaves.SelectMany(r => r.Multiblocks))
+        {
+            LoadPartState(multiblocks[ms.GUID], ms);
+        }
+    }
+
+    private void BuildRoot(Root root, RootSave rootSave, System.Func<ToolType, GameObject> getPrefab, GameObject bearingPrefab,
+        Dictionary<string, Root> roots, Dictionary<string, MultiBlock> multiblocks, Dictionary<ConnectionSave, Connection> connections)
+    {
+        roots[rootSave.GUID] = root;
+        foreach (var ms in rootSave.Multiblocks)
+        {
+            var multiblock = Object.Instantiate(getPrefab(ms.ItemType), root.transform).GetComponent<MultiBlock>();
+            multiblock.transform.localPosition = ms.Position;
+            multiblock.transform.localRotation = ms.Rotation;
+            multiblock.GUID = new System.Guid(ms.GUID);
+            multiblock.SetRoot(root);
+            multiblock.SetGrounded(ms.IsGrounded);
+            root.Put(multiblock);
+            multiblocks[ms.GUID] = multiblock;
+            if (ms.Connection != null)
+            {
+                multiblock.Connection.GUID = new System.Guid(ms.Connection.GUID);
+                connections[ms.Connection] = multiblock.Connection;
+            }
+        }
+        foreach (var bearingSave in rootSave.Bearings)
+        {
+            var block = root.GetMatrix()[bearingSave.BlockPoint];
+            var bearing = Object.Instantiate(bearingPrefab, block.transform);
+            bearing.transform.localPosition = bearingSave.Position;
+            bearing.transform.localRotation = bearingSave.Rotation;
+            block.SetBearing(bearing);
+            block.Multipliers[(int)bearingSave.Side] = bearingSave.Multiplier;
+            var connection = bearing.GetComponentInChildren<Connection>();
+            connection.GUID = new System.Guid(bearingSave.Connection.GUID);
+            connections[bearingSave.Connection] = connection;
+        }
+    }
+
+    private void BuildJoint(Root root, RootSave rootSave, Dictionary<string, Root> roots, Dictionary<string, MultiBlock> multiblocks)
+    {
+        var joint = root.gameObject.AddComponent<ConfigurableJoint>();
+        var save = rootSave.Joint;
+        joint.anchor = save.Anchor;
+        joint.axis = save.Axis;
+        joint.connectedAnchor = save.ConnectedAnchor;
+        joint.secondaryAxis = save.SecondaryAxis;
+        joint.angularXMotion = save.AngularXMotion;
+        joint.angularYMotion = save.AngularYMotion;
+        joint.angularZMotion = save.AngularZMotion;
+        joint.xMotion = joint.yMotion = joint.zMotion = ConfigurableJointMotion.Locked;
+        joint.angularXDrive = save.AngularXDrive;
+        joint.angularYZDrive = save.AngularYZDrive;
+        if (save.ConnectedBodyGUID != null)
+        {
+            joint.connectedBody = roots[save.ConnectedBodyGUID].GetComponent<Rigidbody>();
+        }
+        if (rootSave.MultiblockAttachedToBearingGUID != null)
+        {
+            root.MultiblockAttachedToBearing = multiblocks[rootSave.MultiblockAttachedToBearingGUID];
+        }
+    }
+
+    private string GetBearingJointBySide(BearingSave bearingSave)
+    {
+        switch (bearingSave.Side)
+        {
+            case Side.Back:
+                return bearingSave.BackJointGUID;
+            case Side.Forward:
+                return bearingSave.ForwardJointGUID;
+            case Side.Left:
+                return bearingSave.LeftJointGUID;
+            case Side.Right:
+                return bearingSave.RightJointGUID;
+            case Side.Up:
+                return bearingSave.UpJointGUID;
+            default:
+                return bearingSave.DownJointGUID;
+        }
+    }
+
+    /// <summary>
+    /// Runs after the wiring, so the saved states win over the ones Connect set.
+    /// </summary>
+    private void LoadPartState(MultiBlock multiblock, MultiblockSave ms)
+    {
+        if (ms.Engine != null)
+        {
+            var engine = multiblock.GetComponent<Engine>();
+            engine.MaxSpeed = ms.Engine.MaxSpeed;
+            engine.CurrentSpeed = ms.Engine.CurrentSpeed;
+            engine.IsInputConnected = ms.Engine.IsInputConnected;
+        }
+        if (ms.Thruster != null)
+        {
+            var jetEngine = multiblock.GetComponent<JetEngine>();
+            jetEngine.MaxForce = ms.Thruster.MaxForce;
+            jetEngine.CurrentForce = ms.Thruster.CurrentForce;
+            jetEngine.IsInputConnected = ms.Thruster.IsInputConnected;
+        }
+        if (ms.Switch != null)
+        {
+            var switcher = multiblock.GetComponent<Switcher>();
+            switcher.IsOn = ms.Switch.IsOn;
+            switcher.Index = ms.Switch.Index;
+        }
+        if (ms.PushButton != null)
+        {
+            var button = multiblock.GetComponent<PushButton>();
+            button.IsOn = ms.PushButton.IsOn;
+            button.Index = ms.PushButton.Index;
+        }
+        if (ms.Sensor != null)
+        {
+            var sensor = multiblock.GetComponent<Sensor>();
+            sensor.SwitchMode = ms.Sensor.SwitchMode;
+            sensor.RayLength = ms.Sensor.RayLength;
+            sensor.IsOn = ms.Sensor.IsOn;
+        }
+        if (ms.DriverSeat != null)
+        {
+            multiblock.GetComponent<DriverSeat>().WheelRotation = ms.DriverSeat.WheelRotation;
+        }
+    }
+
     private void ShowError(string message)
     {
-
+        AndroidDialog.ShowOneButtonDialog(message, "OK", null);
     }
 
     /// <summary>

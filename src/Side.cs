@@ -1,0 +1,9 @@
+public enum Side
+{
+    Forward,
+    Back,
+    Left,
+    Right,
+    Up,
+    Bottom
+}
