@@ -1,0 +1,158 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Puts parts against a piece's face (on its bearing, if any) as the player aims.
+/// </summary>
+public static class PartRig
+{
+    public static ItemsConnector Connector
+    {
+        get { return Object.FindObjectOfType<GameController>().ItemsConnector; }
+    }
+
+    public static Bearing PutBearing(this TestGame game, MultiBlock block, Vector3 side)
+    {
+        var at = block.transform.position;
+        game.Use(ToolType.Bearing, at + side * 2, -side);
+        return block.Blocks[0].GetBearing(at + side).GetComponentInChildren<Bearing>();
+    }
+
+    public static MultiBlock Put(this TestGame game, ToolType tool, MultiBlock block, Vector3 side)
+    {
+        var at = block.transform.position;
+        game.Use(tool, at + side * 2, -side);
+        return TestGame.AllAt<MultiBlock>(at + side * 0.5f).Single();
+    }
+
+    public static Connection Wire(Bearing bearing)
+    {
+        return bearing.transform.parent.GetComponentInChildren<Connection>();
+    }
+
+    public static void Delete(this TestGame game, MultiBlock piece, Vector3 side)
+    {
+        game.Look(piece.transform.position + side * 2, -side);
+        game.Build.Delete();
+        game.Run("wait 1");
+    }
+}
+
+/// <summary>
+/// Each test starts in a new world of the game scene.
+/// </summary>
+public abstract class NewWorldTest : System.IDisposable
+{
+    protected readonly TestGame _game = new TestGame();
+
+    protected NewWorldTest()
+    {
+        _game.NewWorld();
+    }
+
+    public void Dispose()
+    {
+        _game.Dispose();
+    }
+}
+
+public class RootTests : NewWorldTest
+{
+    [Fact]
+    public void PiecesJoinTheTerrainOrOnABearingAHingedBodyOfMassOnePerCell()
+    {
+        var ground = _game.PutOnGround(ToolType.WoodBlock, 0, 0);
+        Assert.True(ground.Root.tag == "Terrain" && ground.IsGrounded);
+        _game.PutBearing(ground, Vector3.right);
+        var piece = _game.Put(ToolType.WoodBlock, ground, Vector3.right);
+        var body = piece.Root;
+        var joint = body.GetComponent<ConfigurableJoint>();
+        Assert.Same(joint, ground.Blocks[0].RightBearingJoint);
+        Assert.Same(piece, body.MultiblockAttachedToBearing);
+        Assert.Equal(ConfigurableJointMotion.Free, joint.angularXMotion);
+        Assert.Same(body, _game.Put(ToolType.WoodBlock, piece, Vector3.up).Root);
+        Assert.Equal(2f, body.GetComponent<Rigidbody>().mass);
+    }
+
+    [Fact]
+    public void DeletingSplitsOffTheCutPartAndAnEmptiedBodyGoes()
+    {
+        var ground = _game.PutOnGround(ToolType.WoodBlock, 0, 0);
+        _game.PutBearing(ground, Vector3.right);
+        var first = _game.Put(ToolType.WoodBlock, ground, Vector3.right);
+        var middle = _game.Put(ToolType.WoodBlock, first, Vector3.right);
+        var last = _game.Put(ToolType.WoodBlock, middle, Vector3.right);
+        var body = first.Root;
+        _game.Delete(middle, Vector3.up);
+        Assert.True(middle == null);
+        Assert.Equal(1f, body.GetComponent<Rigidbody>().mass);
+        var split = last.Blocks[0].Root;
+        Assert.True(split != body && split == last.Root && split.transform == last.transform.parent);
+        Assert.Equal(1f, split.GetComponent<Rigidbody>().mass);
+        _game.Delete(last, Vector3.up);
+        Assert.True(split == null);
+    }
+
+    [Fact]
+    public void OnlyTheUngroundedPartLeavesTheTerrainWhichStaysWhenEmpty()
+    {
+        var held = _game.PutOnGround(ToolType.WoodBlock, 0, 0);
+        var beside = _game.PutOnGround(ToolType.WoodBlock, 0.5f, 0);
+        var upper = _game.Put(ToolType.WoodBlock, held, Vector3.up);
+        var top = _game.Put(ToolType.WoodBlock, upper, Vector3.up);
+        var terrain = held.Root;
+        _game.Delete(held, Vector3.left);
+        Assert.Same(beside.Blocks[0], terrain.GetMatrix().Values.Single());
+        Assert.True(upper.Root == top.Root && upper.Root != terrain);
+        Assert.Equal(2f, upper.Root.GetComponent<Rigidbody>().mass);
+        _game.Delete(beside, Vector3.right);
+        Assert.True(terrain != null && terrain.GetMatrix().Count == 0);
+    }
+
+    [Fact]
+    public void PutRefusesAMultiblockWithAnOccupiedCell()
+    {
+        var block = _game.PutOnGround(ToolType.WoodBlock, 0, 0);
+        var root = block.Root;
+        var piece = Object.Instantiate(block, block.transform.position + Vector3.right * 0.5f, Quaternion.identity, root.transform);
+        var second = new GameObject("Block").AddComponent<Block>();
+        second.transform.position = block.transform.position;
+        piece.Blocks.Add(second);
+        root.Put(piece);
+        _game.Run("wait 1");
+        Assert.True(piece == null);
+        Assert.Same(block.Blocks[0], root.GetMatrix().Values.Single());
+    }
+
+    [Fact]
+    public void PiecesAndBearingsGoOnlyOnFreeFaces()
+    {
+        var engine = _game.PutOnGround(ToolType.Engine, 0, 0);
+        engine.Blocks[0].ConnectsUp = false;
+        _game.Use(ToolType.WoodBlock, engine.transform.position + Vector3.up * 2, Vector3.down);
+        Assert.Single(engine.Root.GetMatrix());
+        var block = _game.Put(ToolType.WoodBlock, engine, Vector3.right).Blocks[0];
+        var at = block.transform.position;
+        var preview = new GameObject("Preview");
+        preview.transform.position = at + Vector3.left * 0.25f;
+        Assert.False(block.IsTherePlaceForNewBearingAndNoBlock(preview));
+        preview.transform.position = at + Vector3.up * 0.25f;
+        Assert.True(block.IsTherePlaceForNewBearingAndNoBlock(preview));
+        _game.Use(ToolType.Bearing, at + Vector3.up * 2, Vector3.down);
+        Assert.False(block.IsTherePlaceForNewBearingAndNoBlock(preview));
+        block.transform.rotation = Quaternion.Euler(0, 90, 0);
+        var sides = new[] { Vector3.right, Vector3.forward, Vector3.up, Vector3.down }.Select(d => block.GetSideByPosition(at + d));
+        Assert.Equal(new[] { Side.Forward, Side.Left, Side.Up, Side.Bottom }, sides);
+    }
+
+    [Fact]
+    public void ABlockToolQuitsForAForeignIdentifier()
+    {
+        _game.Build.Change(ToolType.Bearing);
+        Assert.False(EngineHost.QuitRequested);
+        _game.Run("scroll -1");
+        Assert.Equal(ToolType.RailsLine, _game.Build.SelectedTool);
+        Assert.True(EngineHost.QuitRequested);
+    }
+}
