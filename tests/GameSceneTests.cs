@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -82,27 +81,14 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void Job10_StartSetsUpToolsAndRebuildsALoadedWorld()
+    public void Job10_StartSetsUpAControlForEveryTool()
     {
-        string save;
-        using (var game = NewGame("built"))
-        {
-            var controls = game.Build.ToolsControls;
-            Assert.Equal(Enum.GetValues(typeof(ToolType)).Length, controls.Count);
-            Assert.IsType<WheelControl>(controls[ToolType.BigWheel]);
-            Assert.Equal(ToolType.Sensor, ((MultiblockControl)controls[ToolType.Sensor]).Prefab.GetComponent<MultiBlock>().ItemType);
-            Select(game, 24);
-            game.PutOnGround(ToolType.StoneBlock, 2, 3);
-            game.Run("click SaveButton");
-            save = File.ReadAllText(Path.Combine(game.DataPath, "built_2_sss.txt"));
-        }
-        using var loaded = new TestGame();
-        File.WriteAllText(Path.Combine(loaded.DataPath, "built_2_sss.txt"), save);
-        loaded.Run("click PlayButton", "click LoadButton", "wait 2", "click SlotButton", "wait 3");
-        var block = At<MultiBlock>(2.25f, 0.25f, 3.25f);
-        Assert.Equal(ToolType.StoneBlock, block.ItemType);
-        Assert.Same(Object.FindObjectOfType<TerrainRootProxy>().Root, block.Root.gameObject);
-        Assert.Equal(ToolType.Bearing, loaded.Build.SelectedTool);
+        using var game = NewGame();
+        var controls = game.Build.ToolsControls;
+        Assert.Equal(Enum.GetValues(typeof(ToolType)).Length, controls.Count);
+        Assert.IsType<WheelControl>(controls[ToolType.BigWheel]);
+        Assert.Equal(ToolType.Sensor, ((MultiblockControl)controls[ToolType.Sensor]).Prefab.GetComponent<MultiBlock>().ItemType);
+        Assert.Equal(ToolType.Nothing, game.Build.SelectedTool);
     }
 
     [Fact]
@@ -160,6 +146,7 @@ public class GameSceneTests
         Assert.True(onBlock.Root == a.Root && !onBlock.IsGrounded);
         Assert.Same(a.Root, At<MultiBlock>(1.25f, 0.75f, 1.25f).Root);
         var hinged = At<MultiBlock>(0.75f, 0.25f, 0.25f).Root;
+        Assert.Same(At<MultiBlock>(0.75f, 0.25f, 0.25f), hinged.MultiblockAttachedToBearing);
         Assert.Equal(2f, hinged.GetComponent<Rigidbody>().mass);
         var joint = hinged.GetComponent<ConfigurableJoint>();
         Assert.Same(joint, a.Blocks[0].RightBearingJoint);

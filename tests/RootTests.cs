@@ -60,22 +60,6 @@ public abstract class NewWorldTest : System.IDisposable
 public class RootTests : NewWorldTest
 {
     [Fact]
-    public void PiecesJoinTheTerrainOrOnABearingAHingedBodyOfMassOnePerCell()
-    {
-        var ground = _game.PutOnGround(ToolType.WoodBlock, 0, 0);
-        Assert.True(ground.Root.tag == "Terrain" && ground.IsGrounded);
-        _game.PutBearing(ground, Vector3.right);
-        var piece = _game.Put(ToolType.WoodBlock, ground, Vector3.right);
-        var body = piece.Root;
-        var joint = body.GetComponent<ConfigurableJoint>();
-        Assert.Same(joint, ground.Blocks[0].RightBearingJoint);
-        Assert.Same(piece, body.MultiblockAttachedToBearing);
-        Assert.Equal(ConfigurableJointMotion.Free, joint.angularXMotion);
-        Assert.Same(body, _game.Put(ToolType.WoodBlock, piece, Vector3.up).Root);
-        Assert.Equal(2f, body.GetComponent<Rigidbody>().mass);
-    }
-
-    [Fact]
     public void DeletingSplitsOffTheCutPartAndAnEmptiedBodyGoes()
     {
         var ground = _game.PutOnGround(ToolType.WoodBlock, 0, 0);
