@@ -20,11 +20,6 @@ namespace UnityEngine.SceneManagement
             get { return data == null ? null : data.name; }
         }
 
-        public bool IsValid()
-        {
-            return data != null && data.loaded;
-        }
-
         /// <summary>The live root objects, in creation order.</summary>
         public GameObject[] GetRootGameObjects()
         {

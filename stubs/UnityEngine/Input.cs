@@ -91,11 +91,6 @@ namespace UnityEngine
         {
             get { return 0.02f; }
         }
-
-        public static float fixedDeltaTime
-        {
-            get { return 0.02f; }
-        }
     }
 
     public static class Application

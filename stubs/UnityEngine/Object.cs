@@ -226,13 +226,6 @@ namespace UnityEngine
             return found.Count > 0 ? found[0] : default(T);
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            List<T> found = new List<T>();
-            Collect(this, includeInactive, false, found);
-            return found.ToArray();
-        }
-
         // Self first, then children depth-first; inactive objects are skipped unless asked for.
         private static bool Collect<T>(GameObject go, bool includeInactive, bool firstOnly, List<T> found)
         {
@@ -364,11 +357,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return Runtime.StartCoroutine(this, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Runtime.StopCoroutines(this);
         }
     }
 

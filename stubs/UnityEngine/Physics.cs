@@ -32,7 +32,7 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         public Vector3 center = Vector3.zero;
-        public Vector3 size = Vector3.one;
+        public Vector3 size = new Vector3(1f, 1f, 1f);
     }
 
     public class Rigidbody : Component

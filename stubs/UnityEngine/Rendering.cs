@@ -73,20 +73,9 @@ namespace UnityEngine
     {
         private Vector3[] _positions = { Vector3.zero, Vector3.forward };
 
-        public int positionCount
-        {
-            get { return _positions.Length; }
-            set { Array.Resize(ref _positions, Math.Max(0, value)); }
-        }
-
         public void SetPosition(int index, Vector3 position)
         {
             _positions[index] = position;
-        }
-
-        public Vector3 GetPosition(int index)
-        {
-            return _positions[index];
         }
     }
 
