@@ -144,7 +144,7 @@ public class Block : MonoBehaviour
         return bearings;
     }
 
-    public GameObject GetBearingBySide(Side side)
+    private GameObject GetBearingBySide(Side side)
     {
         switch (side)
         {
