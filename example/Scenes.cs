@@ -389,13 +389,22 @@ public static class Scenes
     private static GameObject MakeBlock(ToolType type)
     {
         var prefab = EngineHost.CreatePrefab(type.ToString());
+        MakeMultiBlock(prefab, type, prefab);
+        return prefab;
+    }
+
+    /// <summary>
+    /// A half-unit box with the multiblock of that type, whose one grid block sits on blockObject.
+    /// </summary>
+    private static MultiBlock MakeMultiBlock(GameObject prefab, ToolType type, GameObject blockObject)
+    {
         MakeBox(prefab, Vector3.zero, new Vector3(0.5f, 0.5f, 0.5f));
         var multiblock = prefab.AddComponent<MultiBlock>();
         multiblock.ItemType = type;
-        var block = prefab.AddComponent<Block>();
+        var block = blockObject.AddComponent<Block>();
         block.MultiBlock = multiblock;
         multiblock.Blocks.Add(block);
-        return prefab;
+        return multiblock;
     }
 
     /// <summary>
@@ -405,12 +414,7 @@ public static class Scenes
     private static GameObject MakePart(ToolType type)
     {
         var prefab = EngineHost.CreatePrefab(type.ToString());
-        MakeBox(prefab, Vector3.zero, new Vector3(0.5f, 0.5f, 0.5f));
-        var multiblock = prefab.AddComponent<MultiBlock>();
-        multiblock.ItemType = type;
-        var block = Make("Block", prefab).AddComponent<Block>();
-        block.MultiBlock = multiblock;
-        multiblock.Blocks.Add(block);
+        var multiblock = MakeMultiBlock(prefab, type, Make("Block", prefab));
         var connection = prefab.AddComponent<Connection>();
         connection.Type = type;
         connection.MainObject = prefab;

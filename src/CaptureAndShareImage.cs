@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class CaptureAndShareImage : MonoBehaviour
 {
-    public const string FileName = "screenshot.png";
+    private const string FileName = "screenshot.png";
 
     public void Shoot()
     {
