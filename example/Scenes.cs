@@ -130,6 +130,11 @@ public static class Scenes
         slotsMenu.DarkPanel = Make("DarkPanel", slots, false);
         slotsMenu.ConfirmDeletePopup = Make("ConfirmDeletePopup", slots, false);
         MakeButton("ConfirmDeleteButton", slotsMenu.ConfirmDeletePopup, slotsMenu.OnConfirmDeleteClicked);
+        MakeButton("CancelDeleteButton", slotsMenu.ConfirmDeletePopup, () =>
+        {
+            slotsMenu.ConfirmDeletePopup.SetActive(false);
+            slotsMenu.DarkPanel.SetActive(false);
+        });
         MakeButton("BackButton", slots, slotsMenu.OnBackClicked);
 
         var slot = EngineHost.CreatePrefab("Slot");
@@ -206,19 +211,19 @@ public static class Scenes
         var engineSetup = Make("EngineSetupPopup", null, false).AddComponent<EngineSetupPopup>();
         engineSetup.DarkBack = darkBack;
         engineSetup.Slider = MakeSlider("EngineSpeedSlider", engineSetup.gameObject, 0, 30, engineSetup.OnSliderValueChanged);
-        engineSetup.SpeedValueText = MakeText("EngineSpeedText", engineSetup.gameObject);
+        engineSetup.SpeedValueText = MakeText("EngineSpeedText", engineSetup.gameObject, engineSetup.Slider.value.ToString());
         MakeButton("CloseEngineSetupButton", engineSetup.gameObject, engineSetup.Close);
         build.EngineSetupPopup = engineSetup;
         var jetSetup = Make("JetEngineSetupPopup", null, false).AddComponent<JetEngineSetupPopup>();
         jetSetup.DarkBack = darkBack;
         jetSetup.Slider = MakeSlider("JetEngineForceSlider", jetSetup.gameObject, 0, 100, jetSetup.OnSliderValueChanged);
-        jetSetup.ThrustValueText = MakeText("JetEngineForceText", jetSetup.gameObject);
+        jetSetup.ThrustValueText = MakeText("JetEngineForceText", jetSetup.gameObject, jetSetup.Slider.value.ToString());
         MakeButton("CloseJetEngineSetupButton", jetSetup.gameObject, jetSetup.Close);
         game.JetEngineSetupPopup = jetSetup;
         var sensorSetup = Make("SensorSetupPopup", null, false).AddComponent<SensorSetupPopup>();
         sensorSetup.DarkBack = darkBack;
         sensorSetup.Slider = MakeSlider("SensorDistanceSlider", sensorSetup.gameObject, 1, 10, sensorSetup.OnSliderValueChanged);
-        sensorSetup.DistanceValueText = MakeText("SensorDistanceText", sensorSetup.gameObject);
+        sensorSetup.DistanceValueText = MakeText("SensorDistanceText", sensorSetup.gameObject, sensorSetup.Slider.value.ToString());
         sensorSetup.ModeValueText = MakeText("SensorModeText", sensorSetup.gameObject);
         MakeButton("SensorModeButton", sensorSetup.gameObject, sensorSetup.OnChangeModeClicked);
         MakeButton("CloseSensorSetupButton", sensorSetup.gameObject, sensorSetup.Close);
@@ -336,7 +341,7 @@ public static class Scenes
         var bearing = EngineHost.CreatePrefab("Bearing");
         var disk = Make("BearingDisk", bearing);
         disk.layer = LayerMask.NameToLayer("Bearing");
-        MakeBox(disk, new Vector3(0, 0, 0.011f), new Vector3(0.3f, 0.3f, 0.02f));
+        MakeBox(disk, new Vector3(0, 0, 0.005f), new Vector3(0.3f, 0.3f, 0.01f));
         var bearingScript = disk.AddComponent<Bearing>();
         bearingScript.RootObject = bearing;
         bearingScript.RotationIcon = Make("RotationIcon", bearing, false);

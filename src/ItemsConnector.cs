@@ -65,8 +65,8 @@ public class ItemsConnector
     }
 
     /// <summary>
-    /// Callers should check this before Connect or Disconnect, because both index the table
-    /// directly and throw KeyNotFoundException for a pair that is not registered.
+    /// Callers should check this before Connect, because it indexes the table directly and throws
+    /// KeyNotFoundException for a pair that is not registered.
     /// </summary>
     public bool CanConnect(Connection conA, Connection conB)
     {
@@ -85,11 +85,16 @@ public class ItemsConnector
 
     /// <summary>
     /// Disconnect does not check whether a link exists; the handler resets the parts to their
-    /// defaults anyway and then removes whatever line entry it finds.
+    /// defaults anyway and then removes whatever line entry it finds. The parts may come in either
+    /// order: the handler of the pair runs with them in the order it is registered.
     /// </summary>
     public void Disconnect(Connection conA, Connection conB)
     {
-        DisconnectHandlers[new ConnectionTypeCombination() { conAType = conA.Type, conBType = conB.Type }].Invoke(conA, conB);
+        var combination = new ConnectionTypeCombination() { conAType = conA.Type, conBType = conB.Type };
+        if (DisconnectHandlers.ContainsKey(combination))
+            DisconnectHandlers[combination].Invoke(conA, conB);
+        else
+            DisconnectHandlers[new ConnectionTypeCombination() { conAType = conB.Type, conBType = conA.Type }].Invoke(conB, conA);
     }
 
     /// <summary>

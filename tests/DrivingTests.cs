@@ -145,16 +145,24 @@ public class DrivingTests
         game.Run("wait 50");
         Assert.Equal(2 * Math.PI / 180, Vector3.Cross(before, windmill.forward).y, 3);
 
-        var a = game.PutOnGround(ToolType.WoodBlock, 18.5f, 19.5f);
+        var a = game.PutOnGround(ToolType.WoodBlock, 17, 19.5f);
         Select(game, 24);
-        // From inside the teleporter's box: a bearing, then a hinged body reaching into the box.
-        var inTeleporter = Face(18, 0.25f, 19.75f, Vector3.left);
-        Aim(game, inTeleporter);
+        // Beside the teleporter's box: a bearing, then a two-block hinged body, moved into the box
+        // by hand as driving would move it.
+        var atBearing = Face(17.5f, 0.25f, 19.75f, Vector3.left);
+        Aim(game, atBearing);
         game.Run("key E");
-        Use(game, ToolType.WoodBlock, inTeleporter);
+        Use(game, ToolType.WoodBlock, atBearing);
+        Use(game, ToolType.WoodBlock, Face(18, 0.25f, 19.75f, Vector3.left));
         var hinged = Object.FindObjectsOfType<Root>().Single(r => r.name == "object");
-        Assert.True(new Vector3(0, 5, 0) == hinged.GetComponentInChildren<Block>().transform.position);
-        Aim(game, Face(18.5f, 0.25f, 19.75f, Vector3.right));
+        var blocks = Object.FindObjectsOfType<Block>().Where(b => b.Root == hinged).ToArray();
+        var offsets = blocks.Select(b => b.transform.position - hinged.transform.position).ToArray();
+        hinged.transform.position += Vector3.right;
+        game.Run("wait 1");
+        Assert.True(new Vector3(0, 5, 0) == hinged.transform.position);
+        Assert.Equal(offsets, blocks.Select(b => b.transform.position - hinged.transform.position));
+        Assert.Equal(2, offsets.Length);
+        Aim(game, Face(17, 0.25f, 19.75f, Vector3.right));
         game.Run("key R");
         Assert.True(a == null);
 

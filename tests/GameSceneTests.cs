@@ -133,10 +133,15 @@ public class GameSceneTests
         Assert.True(a.IsGrounded && a.Root.tag == "Terrain");
         Use(game, ToolType.WoodBlock, Top(0, 0));
         game.PutOnGround(ToolType.Engine, 1, 1);
+        game.PutOnGround(ToolType.DriverSeat, -1, 1);
+        var atLeft = Face(0, 0.25f, 0.25f, right);
         Select(game, 24);
         Press(game, Face(0.5f, 0.25f, 0.25f, left));
         Press(game, Face(0.25f, 0.25f, 0, forward));
+        Press(game, atLeft);
         Wire(game, Top(1, 1), Face(0.25f, 0.25f, 0, forward));
+        Wire(game, Top(-1, 1), atLeft);
+        Use(game, ToolType.WoodBlock, atLeft);
         Use(game, ToolType.GlassBlock, Top(1, 1));
         Use(game, ToolType.WoodBlock, Face(0.5f, 0.25f, 0.25f, left));
         Use(game, ToolType.WoodBlock, Face(0.75f, 0.5f, 0.25f, down));
@@ -154,6 +159,8 @@ public class GameSceneTests
         Assert.Equal(Consts.EngineNeutralDrive, joint.angularXDrive);
         var driven = At<MultiBlock>(0.25f, 0.25f, -0.25f).Root.GetComponent<ConfigurableJoint>();
         Assert.Equal((Free, Consts.EngineOnDrive), (driven.angularZMotion, driven.angularYZDrive));
+        var steered = At<MultiBlock>(-0.25f, 0.25f, 0.25f).Root.GetComponent<ConfigurableJoint>();
+        Assert.Equal((Free, Consts.ControlledBySeatDrive), (steered.angularXMotion, steered.angularXDrive));
     }
 
     [Fact]
@@ -201,26 +208,34 @@ public class GameSceneTests
         Use(game, ToolType.WoodBlock, Top(0, 0));
         var high = At<Block>(0.25f, 0.75f, 0.25f);
         var engine = game.PutOnGround(ToolType.Engine, 2, 0);
+        var switcher = game.PutOnGround(ToolType.Switch, 3, 0).GetComponent<Switcher>();
         var back = Face(0.25f, 0.75f, 0, forward);
+        var lowBack = Face(0.25f, 0.25f, 0, forward);
         var side = Face(0.5f, 0.75f, 0.25f, left);
         Select(game, 24);
         Press(game, back);
+        Press(game, lowBack);
         Select(game, 25);
         Press(game, side);
         Wire(game, Top(2, 0), back);
+        Wire(game, Top(2, 0), lowBack);
+        Wire(game, Top(3, 0), Top(2, 0));
         var bearing = high.BackBearing.GetComponentInChildren<Bearing>();
-        Assert.False(bearing.IsNeutral);
+        var bearings = engine.GetComponent<Engine>().Bearings;
+        Assert.Equal(2, bearings.Count);
 
-        Press(game, Top(2, 0), "DeleteButton");
-        Assert.True(engine == null && bearing.IsNeutral);
-        Assert.Empty(Object.FindObjectsOfType<LineRenderer>());
-        Press(game, Face(0, 0.25f, 0.25f, right), "DeleteButton");
-        Assert.True(low == null);
-        Assert.Equal("object", high.Root.name);
-        Press(game, side, "DeleteButton");
+        // Driven parts first: a bearing, a block holding a bearing, the engine.
         Press(game, back, "DeleteButton");
-        Assert.Empty(Object.FindObjectsOfType<Wheel>());
         Assert.True(bearing == null && high.BackBearing == null);
+        Assert.Single(bearings);
+        Press(game, Face(0, 0.25f, 0.25f, right), "DeleteButton");
+        Assert.True(low == null && bearings.Count == 0);
+        Assert.Equal("object", high.Root.name);
+        Press(game, Top(2, 0), "DeleteButton");
+        Assert.True(engine == null && switcher.Engines.Count == 0);
+        Assert.Empty(Object.FindObjectsOfType<LineRenderer>());
+        Press(game, side, "DeleteButton");
+        Assert.Empty(Object.FindObjectsOfType<Wheel>());
         Assert.Contains("cant delete air", Printed(game, "look 0 3 0 0 1 0", "click DeleteButton"));
     }
 
@@ -286,6 +301,7 @@ public class GameSceneTests
         using var game = NewGame();
         var sensor = game.PutOnGround(ToolType.Sensor, 0, 0).GetComponent<Sensor>();
         Press(game, Top(0, 0), "SensorSetupButton");
+        Assert.Equal("1", On<Text>("SensorDistanceText").text);
         Assert.Equal("BUTTON", On<Text>("SensorModeText").text);
         game.Run("key X", "key X", "click SensorModeButton");
         Assert.Equal(3, sensor.RayLength);

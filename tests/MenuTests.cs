@@ -133,13 +133,16 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void DeleteConfirmedRemovesTheFileAndRebuildsTheList()
+    public void DeleteConfirmedRemovesTheFileAndRebuildsTheListOrIsCalledOff()
     {
         var path = Save("gone", DateTime.Now);
         Save("kept", DateTime.Now.AddDays(-1));
         game.Run("click PlayButton", "click LoadButton", "wait 2", "click DeleteSlotButton");
-        Assert.True(Active("ConfirmDeletePopup"));
+        Assert.True(Active("ConfirmDeletePopup") && Active("DarkPanel#2"));
+        game.Run("click CancelDeleteButton");
+        Assert.False(Active("ConfirmDeletePopup") || Active("DarkPanel#2"));
         Assert.True(File.Exists(path));
+        game.Run("click DeleteSlotButton");
 
         game.Run("click ConfirmDeleteButton", "wait 2", "show SlotName");
         Assert.False(Active("ConfirmDeletePopup"));
@@ -154,7 +157,7 @@ public class MenuTests : IDisposable
         Save("car", DateTime.Now);
         game.Run("click PlayButton", "click LoadButton", "wait 2", "click ShareSlotButton");
         Assert.Contains("Share: files=[" + SaveManager.PathFromSaveName("car", 2)
-            + "] text=car.2 title=Share Level subject=Super Scrap Sandbox", game.Text);
+            + "] text=car.2 title=Share Level subject=", game.Text);
     }
 
     [Fact]

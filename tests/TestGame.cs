@@ -57,14 +57,15 @@ public class TestGame : IDisposable
     }
 
     /// <summary>
-    /// Aims and uses the tool's control as the Place button would. Block tools are used past
-    /// OnEnter, whose identifier check quits.
+    /// Aims for one physics step and uses the tool's control as the Place button would. Block
+    /// tools are used past OnEnter, whose identifier check quits.
     /// </summary>
     public void Use(ToolType tool, Vector3 position, Vector3 direction)
     {
         Look(position, direction);
         var control = Build.ToolsControls[tool];
         control.OnFixedUpdate();
+        Run("wait 1");
         control.OnUse();
         Run("wait 1");
     }

@@ -34,7 +34,7 @@ public class WiringTests : NewWorldTest
     }
 
     [Fact]
-    public void EachPairLinksWithALineInItsColourAndUnlinks()
+    public void EachPairLinksWithALineInItsColourAndUnlinksInEitherOrder()
     {
         var parts = PlaceParts();
         var pairs = new[]
@@ -62,7 +62,7 @@ public class WiringTests : NewWorldTest
             Assert.Same(line, to.IncomingConnections.Single().LineRenderer);
             Assert.True(colour == line.material.color && Driven(to, from.MainObject), a + "-" + b);
             Assert.Same(from, to.OtherConnections.Single());
-            PartRig.Connector.Disconnect(from, to);
+            PartRig.Connector.Disconnect(to, from);
             _game.Run("wait 1");
             Assert.True(line == null && !Driven(to, from.MainObject), a + "-" + b);
             Assert.Empty(from.OutgoingConnections.Concat(to.IncomingConnections));

@@ -104,14 +104,10 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public Rigidbody rigidbody { get; internal set; }
 
-        public GameObject gameObject
-        {
-            get { return collider.gameObject; }
-        }
-
+        /// <summary>The hit body's transform, or the collider's when it has no Rigidbody.</summary>
         public Transform transform
         {
-            get { return collider.transform; }
+            get { return rigidbody != null ? rigidbody.transform : collider.transform; }
         }
     }
 
