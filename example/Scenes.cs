@@ -325,7 +325,7 @@ public static class Scenes
         var preview = Make(name, null);
         preview.layer = LayerMask.NameToLayer("Preview");
         MakeBox(preview, Vector3.zero, size, true);
-        preview.AddComponent<Rigidbody>().isKinematic = true;
+        preview.AddComponent<Rigidbody>();
         preview.AddComponent<Preview>();
         preview.SetActive(false);
         return preview;

@@ -6,8 +6,5 @@ namespace RotaryHeart.Lib.SerializableDictionary
 {
     public class SerializableDictionaryBase<TKey, TValue> : Dictionary<TKey, TValue>
     {
-        public SerializableDictionaryBase()
-        {
-        }
     }
 }

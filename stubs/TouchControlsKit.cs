@@ -10,8 +10,7 @@ namespace TouchControlsKit
     {
         Down,
         Press,
-        Up,
-        Click
+        Up
     }
 
     public class TCKButton : MonoBehaviour
@@ -25,7 +24,7 @@ namespace TouchControlsKit
         private static readonly HashSet<string> _held = new HashSet<string>();
         private static readonly HashSet<string> _wasHeld = new HashSet<string>();
 
-        /// <summary>Down: first frame held; Press: held; Up and Click: first frame after release.</summary>
+        /// <summary>Down: first frame held; Press: held; Up: first frame after release.</summary>
         public static bool GetAction(string controllerName, EActionEvent actionEvent)
         {
             if (!HasLiveController(controllerName))

@@ -31,7 +31,6 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick
         {
             get { return _onClick; }
-            set { _onClick = value; }
         }
 
         internal override void OnCloned(Component source, Dictionary<Object, Object> map)
@@ -75,7 +74,6 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged
         {
             get { return _onValueChanged; }
-            set { _onValueChanged = value; }
         }
 
         public float minValue
@@ -114,12 +112,6 @@ namespace UnityEngine.UI
             }
             _value = clamped;
             _onValueChanged.Invoke(clamped);
-        }
-
-        internal override void OnCloned(Component source, Dictionary<Object, Object> map)
-        {
-            _onValueChanged = new SliderEvent();
-            _onValueChanged.CopyListeners(((Slider)source)._onValueChanged, map);
         }
     }
 

@@ -11,11 +11,8 @@ namespace UnityEngine
 
     public class AndroidJavaProxy
     {
-        public readonly string javaInterface;
-
         public AndroidJavaProxy(string javaInterface)
         {
-            this.javaInterface = javaInterface;
         }
     }
 
@@ -23,7 +20,6 @@ namespace UnityEngine
     {
         internal readonly string className;
         internal string message;
-        internal bool cancelable = true;
         internal string positiveText;
         internal string negativeText;
         internal AndroidJavaProxy positiveListener;
@@ -66,9 +62,6 @@ namespace UnityEngine
                 case "setMessage":
                     message = (string)args[0];
                     return this;
-                case "setCancelable":
-                    cancelable = (bool)args[0];
-                    return this;
                 case "setPositiveButton":
                     positiveText = (string)args[0];
                     positiveListener = args[1] as AndroidJavaProxy;
@@ -80,7 +73,6 @@ namespace UnityEngine
                 case "create":
                     AndroidJavaObject dialog = new AndroidJavaObject("android.app.AlertDialog");
                     dialog.message = message;
-                    dialog.cancelable = cancelable;
                     dialog.positiveText = positiveText;
                     dialog.negativeText = negativeText;
                     dialog.positiveListener = positiveListener;

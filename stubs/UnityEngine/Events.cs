@@ -51,14 +51,5 @@ namespace UnityEngine.Events
                 call(arg0);
             }
         }
-
-        internal void CopyListeners(UnityEvent<T0> source, Dictionary<Object, Object> map)
-        {
-            listeners = new List<UnityAction<T0>>();
-            foreach (UnityAction<T0> call in source.listeners)
-            {
-                listeners.Add(Cloner.RemapListener(call, map));
-            }
-        }
     }
 }

@@ -185,11 +185,6 @@ namespace UnityEngine
             return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
         }
 
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
-        }
-
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
             Vector3 f = forward.normalized;
@@ -421,11 +416,6 @@ namespace UnityEngine
         public static int Range(int min, int max)
         {
             return max <= min ? min : _random.Next(min, max);
-        }
-
-        public static float Range(float min, float max)
-        {
-            return min + (float)_random.NextDouble() * (max - min);
         }
     }
 }

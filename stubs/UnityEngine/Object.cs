@@ -142,10 +142,6 @@ namespace UnityEngine
 
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, Runtime.TargetScene)
         {
             Runtime.AddRoot(this, scene);
@@ -216,20 +212,15 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>()
         {
-            return GetComponentInChildren<T>(false);
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
             List<T> found = new List<T>();
-            Collect(this, includeInactive, true, found);
+            Collect(this, found);
             return found.Count > 0 ? found[0] : default(T);
         }
 
-        // Self first, then children depth-first; inactive objects are skipped unless asked for.
-        private static bool Collect<T>(GameObject go, bool includeInactive, bool firstOnly, List<T> found)
+        // Self first, then children depth-first; inactive objects are skipped; stops at the first.
+        private static bool Collect<T>(GameObject go, List<T> found)
         {
-            if (!includeInactive && !go.activeInHierarchy)
+            if (!go.activeInHierarchy)
             {
                 return false;
             }
@@ -238,15 +229,12 @@ namespace UnityEngine
                 if (c is T)
                 {
                     found.Add((T)(object)c);
-                    if (firstOnly)
-                    {
-                        return true;
-                    }
+                    return true;
                 }
             }
             foreach (Transform child in go._transform.children)
             {
-                if (Collect(child.gameObject, includeInactive, firstOnly, found))
+                if (Collect(child.gameObject, found))
                 {
                     return true;
                 }
@@ -300,13 +288,11 @@ namespace UnityEngine
         public string tag
         {
             get { return go.tag; }
-            set { go.tag = value; }
         }
 
         public override string name
         {
             get { return go.name; }
-            set { go.name = value; }
         }
 
         public T GetComponent<T>()
@@ -317,11 +303,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>()
         {
             return go.GetComponentInChildren<T>();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return go.GetComponentInChildren<T>(includeInactive);
         }
 
         /// <summary>Called on a clone after Instantiate copied its fields, to fix up engine state.</summary>

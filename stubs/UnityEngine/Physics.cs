@@ -38,7 +38,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public float mass = 1f;
-        public bool isKinematic;
 
         /// <summary>Host-facing: the sum of the forces added during the current physics step.</summary>
         public Vector3 AddedForce { get; internal set; }
@@ -117,22 +116,11 @@ namespace UnityEngine
         public Vector3 normal;
         public float distance;
         public Collider collider;
-
-        public Transform transform
-        {
-            get { return collider == null ? null : collider.transform; }
-        }
     }
 
     public struct LayerMask
     {
         private int _mask;
-
-        public int value
-        {
-            get { return _mask; }
-            set { _mask = value; }
-        }
 
         public static implicit operator int(LayerMask mask)
         {
@@ -151,13 +139,8 @@ namespace UnityEngine
             switch (layerName)
             {
                 case "Default": return 0;
-                case "TransparentFX": return 1;
-                case "Ignore Raycast": return 2;
-                case "Water": return 4;
-                case "UI": return 5;
                 case "Bearing": return 8;
                 case "Preview": return 9;
-                case "Player": return 10;
                 default: return -1;
             }
         }

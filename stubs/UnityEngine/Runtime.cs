@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): the engine's internal bookkeeping - scenes, the objects'
-// lifecycle (Awake, OnEnable, OnDisable, Start, OnDestroy), messages found by reflection, destroys
+// lifecycle (Awake, OnEnable, OnDisable, Start), messages found by reflection, destroys
 // and coroutines. Nothing here is host-facing; EngineHost drives it.
 using System;
 using System.Collections;
@@ -269,11 +269,7 @@ namespace UnityEngine
                     {
                         mb.started = true;
                         again = true;
-                        IEnumerator routine = Send(mb, "Start", null) as IEnumerator;
-                        if (routine != null)
-                        {
-                            StartCoroutine(mb, routine);
-                        }
+                        Send(mb, "Start", null);
                     }
                 }
             }
@@ -365,10 +361,6 @@ namespace UnityEngine
             }
             foreach (Component c in comps)
             {
-                if (c.awoken)
-                {
-                    Send(c, "OnDestroy", null);
-                }
                 MonoBehaviour mb = c as MonoBehaviour;
                 if (mb != null)
                 {
@@ -401,10 +393,6 @@ namespace UnityEngine
             {
                 b.enabledCalled = false;
                 Send(c, "OnDisable", null);
-            }
-            if (c.awoken)
-            {
-                Send(c, "OnDestroy", null);
             }
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb != null)

@@ -43,11 +43,6 @@ namespace UnityEngine
             set { SetParentInternal(value, true); }
         }
 
-        public Transform root
-        {
-            get { return gameObject.Root.transform; }
-        }
-
         public int childCount
         {
             get { return children.Count; }
