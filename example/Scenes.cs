@@ -433,7 +433,7 @@ public static class Scenes
                 prefab.AddComponent<JetEngine>();
                 var flame = prefab.AddComponent<JetEngineInit>();
                 flame.FlameRenderer = Make("Flame", prefab).AddComponent<MeshRenderer>();
-                flame.FlameMaterialDefault = new Material();
+                flame.FlameMaterialDefault = new Material { color = new Color(1, 0.5f, 0) };
                 break;
             case ToolType.DriverSeat:
                 prefab.AddComponent<DriverSeat>().Connection = connection;

@@ -169,8 +169,8 @@ public class DrivingTests
         game.PutOnGround(ToolType.DriverSeat, 0, 0);
         game.PutOnGround(ToolType.Engine, 1, 0);
         game.PutOnGround(ToolType.Switch, 2, 0);
-        game.PutOnGround(ToolType.JetEngine, 3, 0);
-        Assert.NotNull(On<MeshRenderer>("Flame").sharedMaterial);
+        var flame = game.PutOnGround(ToolType.JetEngine, 3, 0).GetComponent<JetEngineInit>();
+        Assert.Equal(flame.FlameMaterialDefault.color, flame.FlameRenderer.sharedMaterial.color);
         Wire(game, Top(0, 0), Top(1, 0));
         Wire(game, Top(2, 0), Top(3, 0));
         var colors = Object.FindObjectsOfType<LineRenderer>().Select(l => l.material.color);

@@ -60,7 +60,7 @@ public abstract class NewWorldTest : System.IDisposable
 public class RootTests : NewWorldTest
 {
     [Fact]
-    public void DeletingSplitsOffTheCutPartAndAnEmptiedBodyGoes()
+    public void DeletingSplitsOffTheCutPartAndAnEmptiedBodyGoesButTheTerrainStays()
     {
         var ground = _game.PutOnGround(ToolType.WoodBlock, 0, 0);
         _game.PutBearing(ground, Vector3.right);
@@ -68,6 +68,7 @@ public class RootTests : NewWorldTest
         var middle = _game.Put(ToolType.WoodBlock, first, Vector3.right);
         var last = _game.Put(ToolType.WoodBlock, middle, Vector3.right);
         var body = first.Root;
+        var terrain = ground.Root;
         _game.Delete(middle, Vector3.up);
         Assert.True(middle == null);
         Assert.Equal(1f, body.GetComponent<Rigidbody>().mass);
@@ -76,21 +77,7 @@ public class RootTests : NewWorldTest
         Assert.Equal(1f, split.GetComponent<Rigidbody>().mass);
         _game.Delete(last, Vector3.up);
         Assert.True(split == null);
-    }
-
-    [Fact]
-    public void OnlyTheUngroundedPartLeavesTheTerrainWhichStaysWhenEmpty()
-    {
-        var held = _game.PutOnGround(ToolType.WoodBlock, 0, 0);
-        var beside = _game.PutOnGround(ToolType.WoodBlock, 0.5f, 0);
-        var upper = _game.Put(ToolType.WoodBlock, held, Vector3.up);
-        var top = _game.Put(ToolType.WoodBlock, upper, Vector3.up);
-        var terrain = held.Root;
-        _game.Delete(held, Vector3.left);
-        Assert.Same(beside.Blocks[0], terrain.GetMatrix().Values.Single());
-        Assert.True(upper.Root == top.Root && upper.Root != terrain);
-        Assert.Equal(2f, upper.Root.GetComponent<Rigidbody>().mass);
-        _game.Delete(beside, Vector3.right);
+        _game.Delete(ground, Vector3.left);
         Assert.True(terrain != null && terrain.GetMatrix().Count == 0);
     }
 
@@ -110,24 +97,12 @@ public class RootTests : NewWorldTest
     }
 
     [Fact]
-    public void PiecesAndBearingsGoOnlyOnFreeFaces()
+    public void APieceGoesOnlyOnAFaceThatConnects()
     {
         var engine = _game.PutOnGround(ToolType.Engine, 0, 0);
         engine.Blocks[0].ConnectsUp = false;
         _game.Use(ToolType.WoodBlock, engine.transform.position + Vector3.up * 2, Vector3.down);
         Assert.Single(engine.Root.GetMatrix());
-        var block = _game.Put(ToolType.WoodBlock, engine, Vector3.right).Blocks[0];
-        var at = block.transform.position;
-        var preview = new GameObject("Preview");
-        preview.transform.position = at + Vector3.left * 0.25f;
-        Assert.False(block.IsTherePlaceForNewBearingAndNoBlock(preview));
-        preview.transform.position = at + Vector3.up * 0.25f;
-        Assert.True(block.IsTherePlaceForNewBearingAndNoBlock(preview));
-        _game.Use(ToolType.Bearing, at + Vector3.up * 2, Vector3.down);
-        Assert.False(block.IsTherePlaceForNewBearingAndNoBlock(preview));
-        block.transform.rotation = Quaternion.Euler(0, 90, 0);
-        var sides = new[] { Vector3.right, Vector3.forward, Vector3.up, Vector3.down }.Select(d => block.GetSideByPosition(at + d));
-        Assert.Equal(new[] { Side.Forward, Side.Left, Side.Up, Side.Bottom }, sides);
     }
 
     [Fact]

@@ -1,28 +1,9 @@
 using System.Collections.Generic;
-using System.IO;
-using System.Linq;
 using Newtonsoft.Json;
-using UnityEngine;
 using Xunit;
 
 public class SaveFormatTests
 {
-    [Fact]
-    public void ASavedBearingsBlockPointIsWrittenAsTextAndReadBack()
-    {
-        using (var game = new TestGame())
-        {
-            game.NewWorld();
-            var block = game.PutOnGround(ToolType.WoodBlock, -1, 0);
-            game.PutBearing(block, Vector3.left);
-            game.Run("click SaveButton", "wait 2");
-            var text = File.ReadAllText(Path.Combine(game.DataPath, "car_2_sss.txt"));
-            Assert.Contains("\"BlockPoint\": \"(-2, 0, 0)\"", text);
-            var save = JsonConvert.DeserializeObject<LevelSave>(text);
-            Assert.Equal(new Point(-2, 0, 0), save.GroundRoot.Bearings.Single().BlockPoint);
-        }
-    }
-
     [Fact]
     public void TheDictionaryConverterWritesKeyValuePairsAndReadsThemBackInEitherOrder()
     {

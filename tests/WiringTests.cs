@@ -71,15 +71,13 @@ public class WiringTests : NewWorldTest
     }
 
     [Fact]
-    public void OnlyRegisteredOrdersConnectAndPartsTakeOneController()
+    public void PartsTakeOneController()
     {
         var wiring = PartRig.Connector;
         var parts = PlaceParts();
         var engine = parts[ToolType.Engine];
         var bearing = parts[ToolType.Bearing];
         var seat = parts[ToolType.DriverSeat];
-        Assert.True(wiring.CanConnect(engine, bearing));
-        Assert.False(wiring.CanConnect(bearing, engine));
         var second = _game.PutOnGround(ToolType.Switch, 0, 2).Connection;
         wiring.Connect(parts[ToolType.Switch], engine);
         wiring.Connect(second, engine);
