@@ -92,9 +92,13 @@ public class ItemsConnector
     {
         var combination = new ConnectionTypeCombination() { conAType = conA.Type, conBType = conB.Type };
         if (DisconnectHandlers.ContainsKey(combination))
+        {
             DisconnectHandlers[combination].Invoke(conA, conB);
+        }
         else
+        {
             DisconnectHandlers[new ConnectionTypeCombination() { conAType = conB.Type, conBType = conA.Type }].Invoke(conB, conA);
+        }
     }
 
     /// <summary>
