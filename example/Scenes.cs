@@ -195,11 +195,11 @@ public static class Scenes
         build.EngineSetupButton = MakeButton("EngineSetupButton", ui, build.SetupEngineClicked, false).gameObject;
         build.SensorSetupButton = MakeButton("SensorSetupButton", ui, build.SetupSensorClicked, false).gameObject;
         build.EnterVehicleButton = MakeButton("EnterVehicleButton", ui, build.EnterVehicleClicked, false).gameObject;
-        build.ToggleSwitcherButton = MakeButton("ToggleSwitcherButton", ui, null, false).gameObject;
+        build.ToggleSwitcherButton = MakeButton("ToggleSwitcherButton", ui, build.ToggleSwitcherButtonClicked, false).gameObject;
         build.ToggleSwitcherButtonText = MakeText("ToggleSwitcherText", build.ToggleSwitcherButton);
         build.PushButtonButton = MakeButton("PushButtonButton", ui, null, false).gameObject;
         build.PushButtonButton.AddComponent<TCKButton>().identifier = "PushButtonButton";
-        game.JetEngineSetupButton = MakeButton("JetEngineSetupButton", ui, build.SetupJetEngineClicked, false).gameObject;
+        build.JetEngineSetupButton = MakeButton("JetEngineSetupButton", ui, build.SetupJetEngineClicked, false).gameObject;
         MakeButton("SaveButton", ui, game.OnSaveClicked);
         game.SaveStatusText = MakeText("SaveStatusText", ui);
         var social = ui.AddComponent<SocialButtons>();
@@ -219,7 +219,7 @@ public static class Scenes
         jetSetup.Slider = MakeSlider("JetEngineForceSlider", jetSetup.gameObject, 0, 100, jetSetup.OnSliderValueChanged);
         jetSetup.ThrustValueText = MakeText("JetEngineForceText", jetSetup.gameObject, jetSetup.Slider.value.ToString());
         MakeButton("CloseJetEngineSetupButton", jetSetup.gameObject, jetSetup.Close);
-        game.JetEngineSetupPopup = jetSetup;
+        build.JetEngineSetupPopup = jetSetup;
         var sensorSetup = Make("SensorSetupPopup", null, false).AddComponent<SensorSetupPopup>();
         sensorSetup.DarkBack = darkBack;
         sensorSetup.Slider = MakeSlider("SensorDistanceSlider", sensorSetup.gameObject, 1, 10, sensorSetup.OnSliderValueChanged);

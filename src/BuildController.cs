@@ -35,9 +35,9 @@ public class BuildController : MonoBehaviour
     
     public AudioSource AudioSource;
     
-    internal GameObject JetEngineSetupButton;
+    public GameObject JetEngineSetupButton;
     
-    internal JetEngineSetupPopup JetEngineSetupPopup;
+    public JetEngineSetupPopup JetEngineSetupPopup;
     
     public GameObject SensorSetupButton;
 
@@ -493,7 +493,7 @@ public class BuildController : MonoBehaviour
     /// <summary>
     /// Flips the aimed switcher; the visible label follows on the next physics step.
     /// </summary>
-    internal void ToggleSwitcherButtonClicked()
+    public void ToggleSwitcherButtonClicked()
     {
         RaycastHit hit;
         if (Physics.Raycast(transform.position, transform.forward, out hit, Consts.RayLength, PreviewLayerMask))

@@ -16,8 +16,6 @@ public class GameController : MonoBehaviour
     public InventoryPopup InventoryPopup;
     public QuickAccessPanel QuickAccessPanel;
     public QuickAccessInventoryPanel QuickAccessInventoryPanel;
-    public GameObject JetEngineSetupButton;
-    public JetEngineSetupPopup JetEngineSetupPopup;
     public AudioSource AudioSource;
     public Text SaveStatusText;
 
@@ -57,10 +55,6 @@ public class GameController : MonoBehaviour
         camerasManager.CarController = CarController.gameObject;
         BuildController.CamerasManager = camerasManager;
         CarController.CamerasManager = camerasManager;
-
-        BuildController.JetEngineSetupButton = JetEngineSetupButton;
-        BuildController.JetEngineSetupPopup = JetEngineSetupPopup;
-        BuildController.ToggleSwitcherButton.GetComponent<Button>().onClick.AddListener(BuildController.ToggleSwitcherButtonClicked);
 
         SetupTools();
 

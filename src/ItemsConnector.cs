@@ -134,8 +134,8 @@ public class ItemsConnector
 
 	private void DestroyLine(Connection conA, Connection conB)
 	{
-        // FirstOrDefault returns null when no line links these two parts, so the line's GameObject
-        // is reached through incomingLine, which is null in that case.
+        // FirstOrDefault returns null when no line links these two parts; there is then no line to
+        // destroy.
         var outgoingLine = conA.OutgoingConnections.FirstOrDefault(c => c.Connection == conB);
 		Debug.Log("outgoing count: " + conA.OutgoingConnections.Count);
         conA.OutgoingConnections.Remove(outgoingLine);
@@ -147,7 +147,10 @@ public class ItemsConnector
 
 		// Only the incoming entry's renderer is destroyed; this works because both entries refer
 		// to the same LineRenderer made in MakeLine.
-		GameObject.Destroy(incomingLine.LineRenderer.gameObject);
+		if (incomingLine != null)
+		{
+			GameObject.Destroy(incomingLine.LineRenderer.gameObject);
+		}
 
         // List.Remove removes only the first match, so one call undoes one MakeLine.
         conA.OtherConnections.Remove(conB);
@@ -487,6 +490,11 @@ public class ItemsConnector
         Switcher switcher = switcherCon.MainObject.GetComponent<Switcher>();
         DriverSeat driveSeat = driveSeatCon.MainObject.GetComponent<DriverSeat>();
 
+        if (driveSeat.Buttons.Count > 9)
+        {
+            return;
+        }
+
         // Index is 1-based and equals the switch's position in the seat's Buttons list (the first
         // part added gets 1).
         driveSeat.Buttons.Add(switcher.gameObject);
@@ -635,9 +643,7 @@ public class ItemsConnector
         PushButton button = buttonCon.MainObject.GetComponent<PushButton>();
         DriverSeat driveSeat = driveSeatCon.MainObject.GetComponent<DriverSeat>();
 
-        // A seat holds at most 10 buttons and switches together (Count 0..9 can still add); this
-        // limit applies only to push buttons, since ConnectSwitcherAndDriverSeat has no such
-        // check.
+        // A seat holds at most 10 buttons and switches together (Count 0..9 can still add).
         if (driveSeat.Buttons.Count > 9)
         {
             return;

@@ -359,13 +359,13 @@ public class Root : MonoBehaviour
 			SelectRec(point);
 			Debug.Log("seleted: " + _selected.Count + " of " + _matrix.Count);
 			// A non-terrain body splits only when the fill misses some cells and the part holding
-			// the bearing multiblock stays behind.
+			// the bearing's multiblock or block stays behind.
 			if (!this.tag.Equals("Terrain") && _selected.Count < _matrix.Count)
 			{
-				if(MultiblockAttachedToBearing)
+				if(MultiblockAttachedToBearing || BlockAttachedToBearing)
 				{
 					if( _selected.FindIndex (
-						p => _matrix[p].MultiBlock == MultiblockAttachedToBearing
+						p => (MultiblockAttachedToBearing && _matrix[p].MultiBlock == MultiblockAttachedToBearing) || (BlockAttachedToBearing && _matrix[p] == BlockAttachedToBearing)
 					) == -1) 
 					{
 						Separate();

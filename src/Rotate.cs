@@ -7,6 +7,6 @@ public class Rotate : MonoBehaviour
 {
     private void Update()
     {
-        transform.Rotate(transform.up, 2 * Time.deltaTime);
+        transform.Rotate(Vector3.up, 2 * Time.deltaTime);
     }
 }

@@ -141,9 +141,11 @@ public class DrivingTests
         using var game = NewGame();
         Assert.Matches(@"Screenshot: .*screen\d+\.png", game.Text);
         var windmill = Commands.Find("Windmill", false).transform;
+        // Tilted, it still spins about its own up
+        windmill.rotation = Quaternion.Euler(90, 0, 0);
         var before = windmill.forward;
         game.Run("wait 50");
-        Assert.Equal(2 * Math.PI / 180, Vector3.Cross(before, windmill.forward).y, 3);
+        Assert.Equal(2 * Math.PI / 180, Vector3.Dot(Vector3.Cross(before, windmill.forward), windmill.up), 3);
 
         var a = game.PutOnGround(ToolType.WoodBlock, 17, 19.5f);
         Select(game, 24);
