@@ -18,8 +18,8 @@ public class AndroidDialog : MonoBehaviour
             builder.Call<AndroidJavaObject>("setMessage", message);
             // Back or an outside tap closes it without calling either action.
             builder.Call<AndroidJavaObject>("setCancelable", true);
-            builder.Call<AndroidJavaObject>("setPositiveButton", positive, new PositiveButtonListener2(onPositiveClicked));
-            builder.Call<AndroidJavaObject>("setNegativeButton", negative, new NegativeButtonListener2(onNegativeClicked));
+            builder.Call<AndroidJavaObject>("setPositiveButton", positive, new PositiveButtonListener(onPositiveClicked));
+            builder.Call<AndroidJavaObject>("setNegativeButton", negative, new NegativeButtonListener(onNegativeClicked));
             AndroidJavaObject dialog = builder.Call<AndroidJavaObject>("create");
             dialog.Call("show");
         }));
@@ -35,13 +35,13 @@ public class AndroidDialog : MonoBehaviour
             builder.Call<AndroidJavaObject>("setMessage", message);
             // Not cancelable, so the positive button is the only way to close it.
             builder.Call<AndroidJavaObject>("setCancelable", false);
-            builder.Call<AndroidJavaObject>("setPositiveButton", positive, new PositiveButtonListener2(onPositiveClicked));
+            builder.Call<AndroidJavaObject>("setPositiveButton", positive, new PositiveButtonListener(onPositiveClicked));
             AndroidJavaObject dialog = builder.Call<AndroidJavaObject>("create");
             dialog.Call("show");
         }));
     }
 
-    private class PositiveButtonListener2 : AndroidJavaProxy
+    private class PositiveButtonListener : AndroidJavaProxy
     {
         private Action _onPositiveClicked;
 
@@ -49,7 +49,7 @@ public class AndroidDialog : MonoBehaviour
         /// Proxies the Java click listener; onClick must keep this exact name and signature to
         /// receive calls.
         /// </summary>
-        public PositiveButtonListener2(Action onPositiveClicked) : base("android.content.DialogInterface$OnClickListener")
+        public PositiveButtonListener(Action onPositiveClicked) : base("android.content.DialogInterface$OnClickListener")
         {
             _onPositiveClicked = onPositiveClicked;
         }
@@ -64,11 +64,11 @@ public class AndroidDialog : MonoBehaviour
         }
     }
 
-    private class NegativeButtonListener2 : AndroidJavaProxy
+    private class NegativeButtonListener : AndroidJavaProxy
     {
         private Action _onNegativeClicked;
 
-        public NegativeButtonListener2(Action onNegativeClicked) : base("android.content.DialogInterface$OnClickListener")
+        public NegativeButtonListener(Action onNegativeClicked) : base("android.content.DialogInterface$OnClickListener")
         {
             _onNegativeClicked = onNegativeClicked;
         }

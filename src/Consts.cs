@@ -27,7 +27,7 @@ public static class Consts
 
     public const float BigWheelMass = 10f;
 
-    public const float JetThustMultiplier = 70f;
+    public const float JetThrustMultiplier = 70f;
 
     public const string GameLevelName = "Demo 1";
 

@@ -19,7 +19,7 @@ public class JetEngine : MonoBehaviour
         var body = GetComponent<MultiBlock>().Root.GetComponent<Rigidbody>();
         if (body != null)
         {
-            body.AddForce(transform.forward * CurrentForce * Consts.JetThustMultiplier);
+            body.AddForce(transform.forward * CurrentForce * Consts.JetThrustMultiplier);
         }
     }
 }

@@ -62,10 +62,10 @@ public class MultiblockControl : IControl
             {
                 rootTransform = PreviewUpdater.TargetObject.GetComponent<TerrainRootProxy>().Root.transform;
             }
-            var b = PreviewUpdater.TargetObject.GetComponent<Block>();
-            if(b != null)
+            var block = PreviewUpdater.TargetObject.GetComponent<Block>();
+            if(block != null)
             {
-                rootTransform = b.Root.transform;
+                rootTransform = block.Root.transform;
             }
             // The preview is hidden before instantiating, so the new piece does not appear twice
             // in the same spot.
@@ -75,13 +75,13 @@ public class MultiblockControl : IControl
             AudioSource.clip = multiblockScript.PlaceSound;
             AudioSource.Play();
 
-            if (b != null)
+            if (block != null)
             {
                 // A block with a bearing facing the new piece makes the piece its own Root.
                 // Otherwise the piece simply joins the block's Root.
-                if (!b.IsThereBearing(multiblock))
+                if (!block.IsThereBearing(multiblock))
                 {
-                    multiblockScript.SetRoot(b.Root);
+                    multiblockScript.SetRoot(block.Root);
                 }
                 else
                 {
@@ -91,17 +91,17 @@ public class MultiblockControl : IControl
                     // The new body takes its position from the block's Root and its rotation from
                     // the block itself. This makes the joint axes below line up with the block's
                     // sides.
-                    bearingRoot.transform.position = b.Root.transform.position;
-                    bearingRoot.transform.rotation = b.transform.rotation;
+                    bearingRoot.transform.position = block.Root.transform.position;
+                    bearingRoot.transform.rotation = block.transform.rotation;
                     multiblock.transform.parent = bearingScript.transform;
                     multiblockScript.SetRoot(bearingScript);
                     var joint = bearingRoot.AddComponent<ConfigurableJoint>();
                     joint.massScale = 1f;
                     bearingScript.MultiblockAttachedToBearing = multiblockScript;
                     // If the block's Root has no Rigidbody, the joint is anchored to the world.
-                    if (b.Root.GetComponent<Rigidbody>() != null)
+                    if (block.Root.GetComponent<Rigidbody>() != null)
                     {
-                        joint.connectedBody = b.Root.GetComponent<Rigidbody>();
+                        joint.connectedBody = block.Root.GetComponent<Rigidbody>();
                     }
                     else
                     {
@@ -109,7 +109,7 @@ public class MultiblockControl : IControl
                     }
                     // ContactPoint + ContactNormal is a point one unit out from the aimed face.
                     // Both the bearing lookup and the side lookup depend on this same point.
-                    var bearingParent = b.GetBearing(PreviewUpdater.ContactPoint + PreviewUpdater.ContactNormal);
+                    var bearingParent = block.GetBearing(PreviewUpdater.ContactPoint + PreviewUpdater.ContactNormal);
 
                     // All axes start locked. Only the one axis that matches the aimed side is
                     // freed, which gives a one-axis hinge. Forward and back free Z, right and left
@@ -117,31 +117,31 @@ public class MultiblockControl : IControl
                     joint.angularXMotion = ConfigurableJointMotion.Locked;
                     joint.angularYMotion = ConfigurableJointMotion.Locked;
                     joint.angularZMotion = ConfigurableJointMotion.Locked;
-                    switch (b.GetSideByPosition(PreviewUpdater.ContactPoint + PreviewUpdater.ContactNormal))
+                    switch (block.GetSideByPosition(PreviewUpdater.ContactPoint + PreviewUpdater.ContactNormal))
                     {
                         case Side.Forward:
                             joint.angularZMotion = ConfigurableJointMotion.Free;
-                            b.ForwardBearingJoint = joint;
+                            block.ForwardBearingJoint = joint;
                             break;
                         case Side.Back:
                             joint.angularZMotion = ConfigurableJointMotion.Free;
-                            b.BackBearingJoint = joint;
+                            block.BackBearingJoint = joint;
                             break;
                         case Side.Right:
                             joint.angularXMotion = ConfigurableJointMotion.Free;
-                            b.RightBearingJoint = joint;
+                            block.RightBearingJoint = joint;
                             break;
                         case Side.Left:
                             joint.angularXMotion = ConfigurableJointMotion.Free;
-                            b.LeftBearingJoint = joint;
+                            block.LeftBearingJoint = joint;
                             break;
                         case Side.Up:
                             joint.angularYMotion = ConfigurableJointMotion.Free;
-                            b.UpBearingJoint = joint;
+                            block.UpBearingJoint = joint;
                             break;
                         case Side.Bottom:
                             joint.angularYMotion = ConfigurableJointMotion.Free;
-                            b.DownBearingJoint = joint;
+                            block.DownBearingJoint = joint;
                             break;
                     }
                     // Translation is always locked, so the new body can only rotate about the
@@ -165,7 +165,7 @@ public class MultiblockControl : IControl
                     joint.enableCollision = true;
                     // The anchor is the block's centre, given in the new body's local space, so
                     // the hinge turns around the bearing block.
-                    var localPos = bearingRoot.transform.InverseTransformPoint(b.transform.position);
+                    var localPos = bearingRoot.transform.InverseTransformPoint(block.transform.position);
                     joint.anchor = localPos;
                 }
             }

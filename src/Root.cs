@@ -208,7 +208,7 @@ public class Root : MonoBehaviour
 				rigidbody.ResetInertiaTensor();
 				// Resets now and again after two physics steps, once the reparented colliders are
 				// in place.
-				StartCoroutine(ResectCenterOfMass(rigidbody));
+				StartCoroutine(ResetCenterOfMass(rigidbody));
 			}
 			
 		}
@@ -332,7 +332,7 @@ public class Root : MonoBehaviour
 			{
 				rigidbody.ResetCenterOfMass();
 				rigidbody.ResetInertiaTensor();
-				StartCoroutine(ResectCenterOfMass(rigidbody));
+				StartCoroutine(ResetCenterOfMass(rigidbody));
 			}
 			
 		}
@@ -431,19 +431,19 @@ public class Root : MonoBehaviour
 		body.ResetCenterOfMass();
 		body.ResetInertiaTensor();
 
-		StartCoroutine(ResectCenterOfMass(body));
+		StartCoroutine(ResetCenterOfMass(body));
 		
 		var rigidbody = GetComponent<Rigidbody>();
 		if (rigidbody != null)
 		{
-			StartCoroutine(ResectCenterOfMass(rigidbody));
+			StartCoroutine(ResetCenterOfMass(rigidbody));
 		}
 	}
 	
 	/// <summary>
 	/// Waits two physics steps so the new colliders count toward the reset mass properties.
 	/// </summary>
-	IEnumerator ResectCenterOfMass(Rigidbody rigid) {
+	IEnumerator ResetCenterOfMass(Rigidbody rigid) {
 		yield return new WaitForFixedUpdate ();
 		yield return new WaitForFixedUpdate ();
 		rigid.ResetCenterOfMass ();

@@ -598,8 +598,8 @@ public class SaveManager
         foreach(var file in files)
         {
             var filename = System.IO.Path.GetFileName(file);
-            var imagename = filename.Substring(0, filename.Length - (SAVER_VERSION + "_" + SAVE_EXTENSION + ".txt").Length - 1);
-            names.Add(imagename);
+            var saveName = filename.Substring(0, filename.Length - (SAVER_VERSION + "_" + SAVE_EXTENSION + ".txt").Length - 1);
+            names.Add(saveName);
         }
 
         return names.ToArray();

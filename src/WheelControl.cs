@@ -70,26 +70,26 @@ public class WheelControl : IControl
                 {
                     // The new body copies the root's pose so its local space matches the root's;
                     // the anchor below is computed in this space.
-                    var bearinGameObject = new GameObject("object");
-                    var root = bearinGameObject.AddComponent<Root>();
-                    var bearingRigidbody = bearinGameObject.AddComponent<Rigidbody>();
+                    var bearingGameObject = new GameObject("object");
+                    var root = bearingGameObject.AddComponent<Root>();
+                    var bearingRigidbody = bearingGameObject.AddComponent<Rigidbody>();
                     bearingRigidbody.mass = this.Mass;
-                    bearinGameObject.transform.position = block.Root.transform.position;
-                    bearinGameObject.transform.rotation = block.Root.transform.rotation;
+                    bearingGameObject.transform.position = block.Root.transform.position;
+                    bearingGameObject.transform.rotation = block.Root.transform.rotation;
      
                     newObject.transform.parent = root.transform;
 
-                    var create = bearinGameObject.AddComponent<ConfigurableJoint>();
-                    create.massScale = 1f;
+                    var joint = bearingGameObject.AddComponent<ConfigurableJoint>();
+                    joint.massScale = 1f;
 
                     // A null connectedBody joins the joint to a fixed point in the world.
                     if (block.Root.GetComponent<Rigidbody>() != null)
                     {
-                        create.connectedBody = block.Root.GetComponent<Rigidbody>();
+                        joint.connectedBody = block.Root.GetComponent<Rigidbody>();
                     }
                     else
                     {
-                        create.connectedBody = null;
+                        joint.connectedBody = null;
                     }
 
                     var bearingObj = block.GetBearing(newObject.transform.position);
@@ -97,65 +97,65 @@ public class WheelControl : IControl
                     // Every rotation is locked first and the switch frees one axis: Z for
                     // forward/back, X for right/left, Y for up/bottom. An unmatched side leaves
                     // the joint fully locked and not stored on the block.
-                    create.angularXMotion = ConfigurableJointMotion.Locked;
-                    create.angularYMotion = ConfigurableJointMotion.Locked;
-                    create.angularZMotion = ConfigurableJointMotion.Locked;
+                    joint.angularXMotion = ConfigurableJointMotion.Locked;
+                    joint.angularYMotion = ConfigurableJointMotion.Locked;
+                    joint.angularZMotion = ConfigurableJointMotion.Locked;
 
                     switch (block.GetSideByPosition(newObject.transform.position))
                     {
                         case Side.Forward:
-                            create.angularZMotion = ConfigurableJointMotion.Free;
-                            block.ForwardBearingJoint = create;
+                            joint.angularZMotion = ConfigurableJointMotion.Free;
+                            block.ForwardBearingJoint = joint;
                             break;
                         case Side.Back:
-                            create.angularZMotion = ConfigurableJointMotion.Free;
-                            block.BackBearingJoint = create;
+                            joint.angularZMotion = ConfigurableJointMotion.Free;
+                            block.BackBearingJoint = joint;
                             break;
                         case Side.Right:
-                            create.angularXMotion = ConfigurableJointMotion.Free;
-                            block.RightBearingJoint = create;
+                            joint.angularXMotion = ConfigurableJointMotion.Free;
+                            block.RightBearingJoint = joint;
                             break;
                         case Side.Left:
-                            create.angularXMotion = ConfigurableJointMotion.Free;
-                            block.LeftBearingJoint = create;
+                            joint.angularXMotion = ConfigurableJointMotion.Free;
+                            block.LeftBearingJoint = joint;
                             break;
                         case Side.Up:
-                            create.angularYMotion = ConfigurableJointMotion.Free;
-                            block.UpBearingJoint = create;
+                            joint.angularYMotion = ConfigurableJointMotion.Free;
+                            block.UpBearingJoint = joint;
                             break;
                         case Side.Bottom:
-                            create.angularYMotion = ConfigurableJointMotion.Free;
-                            block.DownBearingJoint = create;
+                            joint.angularYMotion = ConfigurableJointMotion.Free;
+                            block.DownBearingJoint = joint;
                             break;
                     }
 
                     // Linear motion is locked, so the wheel body can only rotate about the freed
                     // axis.
-                    create.zMotion = create.yMotion = create.xMotion = ConfigurableJointMotion.Locked;
+                    joint.zMotion = joint.yMotion = joint.xMotion = ConfigurableJointMotion.Locked;
 
                     // Neutral drive is the default. If both flags are set, the engine drive wins
                     // over the seat drive.
-                    create.angularXDrive = Consts.EngineNeutralDrive;
-                    create.angularYZDrive = Consts.EngineNeutralDrive;
+                    joint.angularXDrive = Consts.EngineNeutralDrive;
+                    joint.angularYZDrive = Consts.EngineNeutralDrive;
 
                     // Assumes GetBearing returned an object with a Bearing in its children.
                     var bearing = bearingObj.GetComponentInChildren<Bearing>();
 
                     if (bearing.IsControlledByEngine)
                     {
-                        create.angularXDrive = Consts.EngineOnDrive;
-                        create.angularYZDrive = Consts.EngineOnDrive;
+                        joint.angularXDrive = Consts.EngineOnDrive;
+                        joint.angularYZDrive = Consts.EngineOnDrive;
                     }
                     else if (bearing.IsControlledBySeat)
                     {
-                        create.angularXDrive = Consts.ControlledBySeatDrive;
-                        create.angularYZDrive = Consts.ControlledBySeatDrive;
+                        joint.angularXDrive = Consts.ControlledBySeatDrive;
+                        joint.angularYZDrive = Consts.ControlledBySeatDrive;
                     }
                     
                     // The anchor is the block centre in the new body's local space, so the joint
                     // pivots about the block.
-                    var blockPos = bearinGameObject.transform.InverseTransformPoint(block.transform.position);
-                    create.anchor = blockPos;
+                    var blockPos = bearingGameObject.transform.InverseTransformPoint(block.transform.position);
+                    joint.anchor = blockPos;
                 }
             }
         }

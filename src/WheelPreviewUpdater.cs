@@ -18,14 +18,14 @@ public class WheelPreviewUpdater
         RaycastHit hit;
         if (Physics.Raycast(PointOfViewTransform.position, ray, out hit, 8, (int) PreviewLayerMask))
         {
-            var type = hit.collider.transform.GetComponent<Block>();
-            if (type != null)
+            var block = hit.collider.transform.GetComponent<Block>();
+            if (block != null)
             {
                 var position = hit.collider.transform.position;
                 // Offset is from the block's centre, not the hit point. With Width 1 the preview
                 // sits 0.5 out along the face normal.
                 var point = position + hit.normal * 0.5f * Width;
-                var rotation = Quaternion.LookRotation(hit.normal, type.Root.transform.up);
+                var rotation = Quaternion.LookRotation(hit.normal, block.Root.transform.up);
                 this.Preview.transform.position = point;
                 this.Preview.transform.rotation = rotation;
                 this.Preview.SetActive(true);

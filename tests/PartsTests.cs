@@ -41,7 +41,7 @@ public class PartsTests : NewWorldTest
         jet.GetComponent<JetEngine>().MaxForce = 2;
         jet.GetComponent<JetEngine>().CurrentForce = 0;
         _game.Run("wait 1");
-        Assert.Equal(jet.transform.forward * 2 * Consts.JetThustMultiplier, jet.Root.GetComponent<Rigidbody>().AddedForce);
+        Assert.Equal(jet.transform.forward * 2 * Consts.JetThrustMultiplier, jet.Root.GetComponent<Rigidbody>().AddedForce);
     }
 
     [Fact]
