@@ -137,12 +137,10 @@ public class BuildController : MonoBehaviour
             }
             else if (hit.collider.GetComponent<PushButton>())
             {
-                var pushButton = hit.collider.GetComponent<PushButton>();
                 isPushButton = true;
             }
             else if (hit.collider.GetComponent<Sensor>())
             {
-                var sensor = hit.collider.GetComponent<Sensor>();
                 isSensor = true;
             }
         }

@@ -179,8 +179,6 @@ public class ItemsConnector
             return;
         }
 
-        Block paretnBlock = bearing.ParentBlock;
-
         Engine engine = engineCon.MainObject.GetComponent<Engine>();
         engine.Bearings.Add(bearing);
 
@@ -215,12 +213,12 @@ public class ItemsConnector
 
         Bearing bearing = bearingCon.MainObject.GetComponent<Bearing>();
 
-        Block paretnBlock = bearing.ParentBlock;
+        Block parentBlock = bearing.ParentBlock;
 
         Engine engine = engineCon.MainObject.GetComponent<Engine>();
         engine.Bearings.Remove(bearing);
 
-        paretnBlock.SetSpeed(bearing.Side, 0);
+        parentBlock.SetSpeed(bearing.Side, 0);
 
         bearingCon.IsBearingAndConnectedToEngine = false;
 
@@ -554,7 +552,7 @@ public class ItemsConnector
             return;
         }
 
-        engine.IsInputConnected = true; ;
+        engine.IsInputConnected = true;
 
         if (button.IsOn)
         {
@@ -708,7 +706,7 @@ public class ItemsConnector
             return;
         }
 
-        engine.IsInputConnected = true; ;
+        engine.IsInputConnected = true;
 
         if (sensor.IsOn)
         {

@@ -65,8 +65,6 @@ public class QuickAccessPanel : MonoBehaviour
     {
         SelectedIndex = index;
         this.UpdateSelection();
-
-        var itemIndex = this.QuickAccess.Items[index];
         this.UpdateSelection();
     }
 
