@@ -47,8 +47,8 @@ public class MainMenu : MonoBehaviour
 	private IEnumerator LoadSceneCo()
 	{
 		yield return new WaitForEndOfFrame();
-		SceneManager.LoadScene("Demo 1");
-		SceneManager.LoadScene("Demo_11", LoadSceneMode.Additive);
+		SceneManager.LoadScene(Consts.GameLevelName);
+		SceneManager.LoadScene(Consts.BigMapName, LoadSceneMode.Additive);
 	}
 
     public void OnShareClicked()

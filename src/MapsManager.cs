@@ -18,7 +18,7 @@ public class MapsManager
 		new Dictionary <Maps, string>()
 	{
 		{
-			Maps.BigWorld, "Demo_11"
+			Maps.BigWorld, Consts.BigMapName
 		}
 	};
 	
@@ -44,7 +44,7 @@ public class MapsManager
 	{
 		// Waits for the frame to end so the loading screen can be drawn first.
 		yield return new WaitForEndOfFrame();
-		SceneManager.LoadScene("Demo 1");
+		SceneManager.LoadScene(Consts.GameLevelName);
 		// The world scene is added on top of the base scene loaded just before.
 		SceneManager.LoadScene(MapsToScenes[map], LoadSceneMode.Additive);
 	}

@@ -37,7 +37,7 @@ public class MultiblockControl : IControl
     {
         // Uses within 0.1 s of OnEnter are dropped, so the press that switched to this control
         // does not also place a piece.
-        if(Time.time - _enterTime < 0.1f)
+        if(Time.time - _enterTime < Consts.EnablePlaceAfter)
         {
             return;
         }
@@ -96,7 +96,7 @@ public class MultiblockControl : IControl
                     multiblock.transform.parent = bearingScript.transform;
                     multiblockScript.SetRoot(bearingScript);
                     var joint = bearingRoot.AddComponent<ConfigurableJoint>();
-                    joint.massScale = 1f;
+                    joint.massScale = Consts.JointMassScale;
                     bearingScript.MultiblockAttachedToBearing = multiblockScript;
                     // If the block's Root has no Rigidbody, the joint is anchored to the world.
                     if (block.Root.GetComponent<Rigidbody>() != null)

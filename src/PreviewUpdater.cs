@@ -15,7 +15,7 @@ public class BearingPreviewUpdater
         var fwd = PointOfViewTransform.forward;
         RaycastHit hitInfo;
         // Aiming only reaches 8 units, and only colliders in PreviewLayerMask are hit.
-        if (Physics.Raycast(PointOfViewTransform.position, fwd, out hitInfo, 8f, PreviewLayerMask))
+        if (Physics.Raycast(PointOfViewTransform.position, fwd, out hitInfo, Consts.RayLength, PreviewLayerMask))
         {
             var block = hitInfo.collider.transform.GetComponent<Block>();
             if (block != null)
@@ -116,7 +116,7 @@ public class MultiBlockPreviewUpdater
     {
         var fwd = PointOfViewTransform.forward;
         RaycastHit hitInfo;
-        if (Physics.Raycast(PointOfViewTransform.position, fwd, out hitInfo, 8f, PreviewLayerMask))
+        if (Physics.Raycast(PointOfViewTransform.position, fwd, out hitInfo, Consts.RayLength, PreviewLayerMask))
         {
             ContactPoint = hitInfo.point;
             ContactNormal = hitInfo.normal;

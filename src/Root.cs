@@ -112,7 +112,7 @@ public class Root : MonoBehaviour
 		if (rigidbody != null)
 		{
 			// Mass is one unit per block, e.g. 12 blocks give a mass of 12.
-			rigidbody.mass = _matrix.Count * 1f;
+			rigidbody.mass = _matrix.Count * Consts.BlockMass;
 		}
 	}
 	
@@ -124,9 +124,9 @@ public class Root : MonoBehaviour
 	{
 		var position = transform.InverseTransformPoint(block.position); 
 		var point = new Point(
-			(int) Mathf.Floor(position.x / 0.5f),
-			(int) Mathf.Floor(position.y / 0.5f),
-			(int) Mathf.Floor(position.z / 0.5f)
+			(int) Mathf.Floor(position.x / Consts.BlockSize),
+			(int) Mathf.Floor(position.y / Consts.BlockSize),
+			(int) Mathf.Floor(position.z / Consts.BlockSize)
 		);
 		
 		return point;
@@ -136,9 +136,9 @@ public class Root : MonoBehaviour
 	{
 		position = transform.InverseTransformPoint(position); 
 		var point = new Point(
-			(int) Mathf.Floor(position.x / 0.5f),
-			(int) Mathf.Floor(position.y / 0.5f),
-			(int) Mathf.Floor(position.z / 0.5f)
+			(int) Mathf.Floor(position.x / Consts.BlockSize),
+			(int) Mathf.Floor(position.y / Consts.BlockSize),
+			(int) Mathf.Floor(position.z / Consts.BlockSize)
 		);
 		
 		return point;

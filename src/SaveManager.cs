@@ -13,7 +13,7 @@ public class SaveManager
     /// <summary>
     /// Changing this hides older saves from the list and makes LoadGame refuse them.
     /// </summary>
-    public const int SAVER_VERSION = 2;
+    public const int SAVER_VERSION = Consts.LevelSaverVersion;
     public const string SAVE_EXTENSION = "sss";
 
     private static SaveManager _instance;

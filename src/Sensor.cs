@@ -59,7 +59,7 @@ public class Sensor : MonoBehaviour
 	public void FixedUpdate()
 	{
 		// The ray length counts cells of 0.5 units, so a RayLength of 3 reaches 1.5 units.
-		var sense = Physics.Raycast(Ray.position, Ray.up, RayLength * 0.5f, RaycastLayerMask);
+		var sense = Physics.Raycast(Ray.position, Ray.up, RayLength * Consts.BlockSize, RaycastLayerMask);
 		var newOn = IsOn;
 		if (SwitchMode)
 		{

@@ -18,7 +18,7 @@ public class SensorSetupPopup : MonoBehaviour
         // Sensor is assigned before the slider because setting Slider.value can fire
         // OnSliderValueChanged, which writes into Sensor.
         this.Slider.value = sensor.RayLength;
-        this.ModeValueText.text = this.Sensor.SwitchMode ? "SWITCHER" : "BUTTON";
+        this.ModeValueText.text = this.Sensor.SwitchMode ? Consts.SensorSwitchMode : Consts.SensorButtonMode;
         this.DarkBack.SetActive(true);
     }
 
@@ -40,7 +40,7 @@ public class SensorSetupPopup : MonoBehaviour
     public void OnChangeModeClicked()
     {
         this.Sensor.SwitchMode = !this.Sensor.SwitchMode;
-        this.ModeValueText.text = this.Sensor.SwitchMode ? "SWITCHER" : "BUTTON";
+        this.ModeValueText.text = this.Sensor.SwitchMode ? Consts.SensorSwitchMode : Consts.SensorButtonMode;
     }
 
     /// <summary>

@@ -75,10 +75,10 @@ public class SlotsMenu : MonoBehaviour
 
             // Strips "_<version>_sss.txt" from the file name, e.g. "car_2_sss.txt" gives "car", so
             // the version suffix must match SAVER_VERSION exactly.
-            var saveStripped = saveName.Substring(0, saveName.Length - (SaveManager.SAVER_VERSION + "_sss.txt").Length - 1);
+            var saveStripped = saveName.Substring(0, saveName.Length - (SaveManager.SAVER_VERSION + Consts.GameSaveExtension).Length - 1);
             // Takes the text between the name and "_sss.txt", e.g. "2"; int.Parse below throws if
             // it is not a number.
-            var saverVersion = saveName.Substring(saveStripped.Length + 1, saveName.Length - saveStripped.Length - "_sss.txt".Length - 1);
+            var saverVersion = saveName.Substring(saveStripped.Length + 1, saveName.Length - saveStripped.Length - Consts.GameSaveExtension.Length - 1);
 
             Debug.Log("save: " + saveStripped + " " + saverVersion);
 

@@ -9,7 +9,7 @@ public class WheelControl : IControl
     public GameObject Preview;
     public GameObject Prefab;
     public WheelPreviewUpdater PreviewUpdater;
-    public float Mass = 9f;
+    public float Mass = Consts.WheelMass;
 
     public void OnEnter()
     {
@@ -80,7 +80,7 @@ public class WheelControl : IControl
                     newObject.transform.parent = root.transform;
 
                     var joint = bearingGameObject.AddComponent<ConfigurableJoint>();
-                    joint.massScale = 1f;
+                    joint.massScale = Consts.JointMassScale;
 
                     // A null connectedBody joins the joint to a fixed point in the world.
                     if (block.Root.GetComponent<Rigidbody>() != null)

@@ -16,7 +16,7 @@ public class WheelPreviewUpdater
     {
         var ray = PointOfViewTransform.forward;
         RaycastHit hit;
-        if (Physics.Raycast(PointOfViewTransform.position, ray, out hit, 8, PreviewLayerMask))
+        if (Physics.Raycast(PointOfViewTransform.position, ray, out hit, Consts.RayLength, PreviewLayerMask))
         {
             var block = hit.collider.transform.GetComponent<Block>();
             if (block != null)
