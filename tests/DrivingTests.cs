@@ -14,7 +14,7 @@ using static GameSceneTests;
 public class DrivingTests
 {
     [Fact]
-    public void Job21_ContextButtonsFollowTheAim()
+    public void ContextButtonsFollowTheAim()
     {
         using var game = NewGame();
         var parts = new[] { ToolType.Engine, ToolType.DriverSeat, ToolType.JetEngine, ToolType.Switch, ToolType.Button, ToolType.Sensor, ToolType.WoodBlock };
@@ -33,7 +33,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void Job22_BuildUITogglesSwitchAndHoldsButton()
+    public void BuildUITogglesSwitchAndHoldsButton()
     {
         using var game = NewGame();
         var switcher = game.PutOnGround(ToolType.Switch, 0, 0).GetComponent<Switcher>();
@@ -59,7 +59,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void Job24_DriveFromTheSeatAndLeave()
+    public void DriveFromTheSeatAndLeave()
     {
         using var game = NewGame();
         var seat = game.PutOnGround(ToolType.DriverSeat, 0, 0).GetComponent<DriverSeat>();
@@ -93,7 +93,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void Job25_CarUIButtonsToggleAndHold()
+    public void CarUIButtonsToggleAndHold()
     {
         using var game = NewGame();
         game.PutOnGround(ToolType.DriverSeat, 0, 0);
@@ -113,7 +113,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void Job26_SaveWritesTheFile()
+    public void SaveWritesTheFile()
     {
         using var game = NewGame("garage");
         var status = On<Text>("SaveStatusText");
@@ -125,7 +125,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void Job27_ShareScreenshotAndRate()
+    public void ShareScreenshotAndRate()
     {
         using var game = NewGame();
         var printed = Printed(game, "click ShareButton", "click RateButton");
@@ -136,7 +136,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void Job28_WorldPiecesWork()
+    public void WorldPiecesWork()
     {
         using var game = NewGame();
         Assert.Matches(@"Screenshot: .*screen\d+\.png", game.Text);

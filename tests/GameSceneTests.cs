@@ -81,7 +81,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void Job10_StartSetsUpAControlForEveryTool()
+    public void StartSetsUpAControlForEveryTool()
     {
         using var game = NewGame();
         var controls = game.Build.ToolsControls;
@@ -92,7 +92,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void Job11_BarAndMouseWheelChooseTheTool()
+    public void BarAndMouseWheelChooseTheTool()
     {
         using var game = NewGame();
         game.Run("click InventoryButton", "click InventorySlot#24", "click AddToQuickAccessButton", "click InventorySlot#25", "click AddToQuickAccessButton");
@@ -106,7 +106,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void Job12_InventoryShowsAndAddsItems()
+    public void InventoryShowsAndAddsItems()
     {
         using var game = NewGame();
         game.Run("click InventoryButton", "click InventorySlot#36");
@@ -126,7 +126,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void Job13_PartsSnapJoinRootsAndHingeOnBearings()
+    public void PartsSnapJoinRootsAndHingeOnBearings()
     {
         using var game = NewGame();
         var a = game.PutOnGround(ToolType.WoodBlock, 0, 0);
@@ -164,7 +164,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void Job14_BearingGoesOnFreeFaces()
+    public void BearingGoesOnFreeFaces()
     {
         using var game = NewGame();
         var block = game.PutOnGround(ToolType.WoodBlock, 0, 0).Blocks[0];
@@ -183,7 +183,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void Job15_WheelGoesOnBlocksAndBearings()
+    public void WheelGoesOnBlocksAndBearings()
     {
         using var game = NewGame();
         var block = game.PutOnGround(ToolType.WoodBlock, 0, 0).Blocks[0];
@@ -201,7 +201,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void Job16_DeleteRemovesPartsAndSplitsRoots()
+    public void DeleteRemovesPartsAndSplitsRoots()
     {
         using var game = NewGame();
         var low = game.PutOnGround(ToolType.WoodBlock, 0, 0);
@@ -268,7 +268,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void Job18_EngineSetupSetsMaxSpeed()
+    public void EngineSetupSetsMaxSpeed()
     {
         using var game = NewGame();
         var engine = game.PutOnGround(ToolType.Engine, 0, 0).GetComponent<Engine>();
@@ -282,7 +282,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void Job19_JetEngineSetupSetsMaxForce()
+    public void JetEngineSetupSetsMaxForce()
     {
         using var game = NewGame();
         var jet = game.PutOnGround(ToolType.JetEngine, 0, 0).GetComponent<JetEngine>();
@@ -296,7 +296,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void Job20_SensorSetupSetsDistanceAndMode()
+    public void SensorSetupSetsDistanceAndMode()
     {
         using var game = NewGame();
         var sensor = game.PutOnGround(ToolType.Sensor, 0, 0).GetComponent<Sensor>();
